@@ -14,17 +14,19 @@ namespace HWShareWPF
 
         }
 
+        String server = Environment.GetEnvironmentVariable("HWSHARE_SERVER") ?? "http://ssl.homework-server.example";
+
         public String ReadClassesFromSSLZennenix()
         {
             WebClient wc = new WebClient();
-            String result = wc.DownloadString("http://ssl.homework-server.example/klas_exec.php");
+            String result = wc.DownloadString(server + "/klas_exec.php");
             return result;
         }
 
         public String[] ReadStudiesFromSSLZennenix(String klas)
         {
             WebClient wc = new WebClient();
-            String result = wc.DownloadString("http://ssl.homework-server.example/getVakken.php?klas=" + klas);
+            String result = wc.DownloadString(server + "/getVakken.php?klas=" + klas);
             return result.Split(";".ToCharArray());
         }
 
@@ -32,7 +34,7 @@ namespace HWShareWPF
         {
             WebClient wc = new WebClient();
             String result;
-            result = wc.DownloadString("http://ssl.homework-server.example/register.php?naam=" + naam + "&llnummer=" + llnummer + "&klasid=" + klasid + "&wachtwoord=" + wachtwoord + "&heeftvakken=" + heeftvakken);
+            result = wc.DownloadString(server + "/register.php?naam=" + naam + "&llnummer=" + llnummer + "&klasid=" + klasid + "&wachtwoord=" + wachtwoord + "&heeftvakken=" + heeftvakken);
             if (result == "FOUT")
             {
                 return false;
@@ -43,12 +45,12 @@ namespace HWShareWPF
         public Boolean LoginToZennenixServers(String username, String password, Boolean stay)
         {
             WebClient wc = new WebClient();
-            String result = wc.DownloadString("http://ssl.homework-server.example/login.php?username=" + username + "&pass=" + CalculateMD5Hash(password));
+            String result = wc.DownloadString(server + "/login.php?username=" + username + "&pass=" + CalculateMD5Hash(password));
             if (result == "FOUT")
             {
                 return false;
             }
-            StreamWriter sw = new StreamWriter(Environment.CurrentDirectory + @"\logged_in.hws");
+            StreamWriter sw = new StreamWriter(Path.Combine(Environment.CurrentDirectory, "logged_in.hws"));
             String finale = "id=" + result + ";stay=" + stay.ToString();
             finale = ReverseString(base64Encode(finale));
             sw.Write(finale);
@@ -72,7 +74,7 @@ namespace HWShareWPF
 
         public Boolean CheckForLogin()
         {
-            Boolean result = File.Exists(Environment.CurrentDirectory + @"\logged_in.hws");
+            Boolean result = File.Exists(Path.Combine(Environment.CurrentDirectory, "logged_in.hws"));
             if (result == true)
             {
                 return true;
@@ -142,15 +144,15 @@ namespace HWShareWPF
         {
             string result;
             WebClient client = new WebClient();
-            result = client.DownloadString("http://ssl.homework-server.example/otheractions.php?action=classfromid&id=" + id);
+            result = client.DownloadString(server + "/otheractions.php?action=classfromid&id=" + id);
             return result;
         }
 
         public String[] GetHomeWorkItems(String date, String klasid)
         {
             WebClient client = new WebClient();
-            String result = client.DownloadString("http://ssl.homework-server.example/otheractions.php?action=classid&klasnaam=" + klasid);
-            String result2 = client.DownloadString("http://ssl.homework-server.example/otheractions.php?action=homework&klasid=" + result + "&date=" + date + "&id=" + ReadID());
+            String result = client.DownloadString(server + "/otheractions.php?action=classid&klasnaam=" + klasid);
+            String result2 = client.DownloadString(server + "/otheractions.php?action=homework&klasid=" + result + "&date=" + date + "&id=" + ReadID());
             return result2.Split(";".ToCharArray());
         }
 
@@ -158,7 +160,7 @@ namespace HWShareWPF
         {
             String id = ReadID();
             WebClient wc = new WebClient();
-            String studies = wc.DownloadString("http://ssl.homework-server.example/otheractions.php?action=studiesforperson&id=" + id);
+            String studies = wc.DownloadString(server + "/otheractions.php?action=studiesforperson&id=" + id);
             String[] studiesarray = studies.Split(";".ToCharArray());
             return studiesarray;
         }
@@ -166,8 +168,8 @@ namespace HWShareWPF
         public Boolean AddHomeworkThings(String homeworkitem, String date, String study, Boolean check, Boolean test)
         {
             WebClient wc = new WebClient();
-            String result = wc.DownloadString("http://ssl.homework-server.example/otheractions.php?action=classid&klasnaam=" + GetClassFromID(ReadID()));
-            String resultss = wc.DownloadString("http://ssl.homework-server.example/AddHomework.php?item=" + homeworkitem + "&date=" + date + "&study=" + study + "&check=" + check.ToString() + "&test=" + test.ToString() + "&klasid=" + result);
+            String result = wc.DownloadString(server + "/otheractions.php?action=classid&klasnaam=" + GetClassFromID(ReadID()));
+            String resultss = wc.DownloadString(server + "/AddHomework.php?item=" + homeworkitem + "&date=" + date + "&study=" + study + "&check=" + check.ToString() + "&test=" + test.ToString() + "&klasid=" + result);
             if (resultss == "GOED")
             {
                 return true;
@@ -181,7 +183,7 @@ namespace HWShareWPF
         public Boolean AddNoteThings(String itemH, String date, String text)
         {
             WebClient wc = new WebClient();
-            String resultss = wc.DownloadString("http://ssl.homework-server.example/AddNote.php?item=" + itemH + "&date=" + date + "&text=" + text);
+            String resultss = wc.DownloadString(server + "/AddNote.php?item=" + itemH + "&date=" + date + "&text=" + text);
             if (resultss == "GOED")
             {
                 return true;

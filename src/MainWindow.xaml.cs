@@ -66,7 +66,7 @@ namespace HWShareWPF
 
         private void Refresh(object sender, RoutedEventArgs e)
         {
-            File.Delete(Environment.CurrentDirectory + @"\logged_in.hws");
+            File.Delete(Path.Combine(Environment.CurrentDirectory, "logged_in.hws"));
         }
 
         private void AddDownload(object sender, RoutedEventArgs e)
