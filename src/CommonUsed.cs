@@ -140,6 +140,14 @@ namespace HWShareWPF
             return theid;
         }
 
+        public Boolean ReadStay()
+        {
+            using (StreamReader sr = new StreamReader("logged_in.hws"))
+            {
+                return base64Decode(ReverseString(sr.ReadLine())).EndsWith("stay=True");
+            }
+        }
+
         public String GetClassFromID(String id)
         {
             string result;

@@ -56,6 +56,10 @@ namespace HWShareWPF
         {
             gridthing.Visibility = Visibility.Hidden;
             text_not_logged_in.Visibility = Visibility.Visible;
+            Notes.Visibility = Visibility.Hidden;
+            Downloads.Visibility = Visibility.Hidden;
+            note.Visibility = Visibility.Hidden;
+            dl.Visibility = Visibility.Hidden;
         }
 
         private void ShowAll()
@@ -67,6 +71,16 @@ namespace HWShareWPF
         private void Refresh(object sender, RoutedEventArgs e)
         {
             File.Delete(Path.Combine(Environment.CurrentDirectory, "logged_in.hws"));
+            CheckForLogin();
+        }
+
+        private void EndLogin(object sender, EventArgs e)
+        {
+            CommonUsed cu = new CommonUsed();
+            if (cu.CheckForLogin() == true && cu.ReadStay() == false)
+            {
+                File.Delete(Path.Combine(Environment.CurrentDirectory, "logged_in.hws"));
+            }
         }
 
         private void AddDownload(object sender, RoutedEventArgs e)
@@ -109,7 +123,7 @@ namespace HWShareWPF
             homeworktitle.Visibility = Visibility.Visible;
         }
 
-        private void Focused(object sender, RoutedEventArgs e)
+        private void Focused(object sender, EventArgs e)
         {
             CheckForLogin();
         }

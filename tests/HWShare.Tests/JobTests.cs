@@ -79,6 +79,15 @@ namespace HWShare.Tests
         }
 
         [Fact]
+        public void StayFlagIsReadBack()
+        {
+            CommonUsed cu = LogIn("2101", "1a", "NULL", false);
+            Assert.False(cu.ReadStay());
+            Assert.True(cu.LoginToZennenixServers("2101", "geheim", true));
+            Assert.True(cu.ReadStay());
+        }
+
+        [Fact]
         public void AddedHomeworkShowsOnItsDate()
         {
             CommonUsed cu = LogIn("3001", "1c", "NULL");
