@@ -110,5 +110,16 @@ namespace HWShare.Tests
             String item = Homework(LogIn("4002", "6vwo", "Latijn;Economie"), 16).Single();
             Assert.Contains("Latijn: Vertaling 12", item);
         }
+
+        [Fact]
+        public void NoteShowsWithItsHomework()
+        {
+            CommonUsed cu = LogIn("5001", "4havo", "Economie");
+            Assert.True(cu.AddHomeworkThings("Opgaven 1 tot 5", PickedDate(17), "Economie", true, false));
+            String id = Homework(cu, 17).Single().Split('|')[0];
+            Assert.True(cu.AddNoteThings(id, PickedDate(17), "Opgave 3 hoeft niet"));
+            Assert.Equal("Opgave 3 hoeft niet", Homework(cu, 17).Single().Split('|')[2]);
+            Assert.False(cu.AddNoteThings(id, PickedDate(17), ""));
+        }
     }
 }
