@@ -34,7 +34,7 @@ namespace HWShareWPF
         {
             WebClient wc = new WebClient();
             String result;
-            result = wc.DownloadString(server + "/register.php?naam=" + naam + "&llnummer=" + llnummer + "&klasid=" + klasid + "&wachtwoord=" + wachtwoord + "&heeftvakken=" + heeftvakken);
+            result = wc.DownloadString(server + "/register.php?naam=" + Uri.EscapeDataString(naam) + "&llnummer=" + Uri.EscapeDataString(llnummer) + "&klasid=" + klasid + "&wachtwoord=" + wachtwoord + "&heeftvakken=" + heeftvakken);
             if (result == "FOUT")
             {
                 return false;
@@ -45,7 +45,7 @@ namespace HWShareWPF
         public Boolean LoginToZennenixServers(String username, String password, Boolean stay)
         {
             WebClient wc = new WebClient();
-            String result = wc.DownloadString(server + "/login.php?username=" + username + "&pass=" + CalculateMD5Hash(password));
+            String result = wc.DownloadString(server + "/login.php?username=" + Uri.EscapeDataString(username) + "&pass=" + CalculateMD5Hash(password));
             if (result == "FOUT")
             {
                 return false;
@@ -177,7 +177,7 @@ namespace HWShareWPF
         {
             WebClient wc = new WebClient();
             String result = wc.DownloadString(server + "/otheractions.php?action=classid&klasnaam=" + GetClassFromID(ReadID()));
-            String resultss = wc.DownloadString(server + "/AddHomework.php?item=" + homeworkitem + "&date=" + date + "&study=" + study + "&check=" + check.ToString() + "&test=" + test.ToString() + "&klasid=" + result);
+            String resultss = wc.DownloadString(server + "/AddHomework.php?item=" + Uri.EscapeDataString(homeworkitem) + "&date=" + date + "&study=" + study + "&check=" + check.ToString() + "&test=" + test.ToString() + "&klasid=" + result);
             if (resultss == "GOED")
             {
                 return true;
@@ -191,7 +191,7 @@ namespace HWShareWPF
         public Boolean AddNoteThings(String itemH, String date, String text)
         {
             WebClient wc = new WebClient();
-            String resultss = wc.DownloadString(server + "/AddNote.php?item=" + itemH + "&date=" + date + "&text=" + text);
+            String resultss = wc.DownloadString(server + "/AddNote.php?item=" + itemH + "&date=" + date + "&text=" + Uri.EscapeDataString(text));
             if (resultss == "GOED")
             {
                 return true;

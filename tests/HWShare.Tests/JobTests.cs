@@ -50,8 +50,8 @@ namespace HWShare.Tests
         // As MainWindow.GetItemsForDate asks for the homework of a calendar date.
         static String[] Homework(CommonUsed cu, int day)
         {
-            String date = new DateTime(2026, 12, day).Date.ToString();
-            return cu.GetHomeWorkItems(date.Remove(date.Length - 8), cu.GetClassFromID(cu.ReadID())).Where(item => item.Length > 0).ToArray();
+            String date = new DateTime(2026, 12, day).Date.ToShortDateString();
+            return cu.GetHomeWorkItems(date, cu.GetClassFromID(cu.ReadID())).Where(item => item.Length > 0).ToArray();
         }
 
         [Fact]
@@ -96,6 +96,8 @@ namespace HWShare.Tests
             String[] items = Homework(cu, 14).Single().Split('|');
             Assert.Equal(study + ": Hoofdstuk 4 lezen", items[1]);
             Assert.Empty(Homework(cu, 15));
+            Assert.True(cu.AddHomeworkThings("Opgaven 1 & 2", PickedDate(15), study, false, false));
+            Assert.Equal(study + ": Opgaven 1 & 2", Homework(cu, 15).Single().Split('|')[1]);
             Assert.False(cu.AddHomeworkThings("Zonder datum", ((DateTime?)null).ToString(), study, false, false));
             Assert.Empty(Homework(LogIn("3002", "1d", "NULL"), 14));
         }
@@ -120,6 +122,8 @@ namespace HWShare.Tests
             Assert.True(cu.AddNoteThings(id, PickedDate(17), "Opgave 3 hoeft niet"));
             Assert.Equal("Opgave 3 hoeft niet", Homework(cu, 17).Single().Split('|')[2]);
             Assert.False(cu.AddNoteThings(id, PickedDate(17), ""));
+            Assert.True(cu.AddNoteThings(id, PickedDate(17), "Vraag 2 & 3 ook"));
+            Assert.Equal("Opgave 3 hoeft niet / Vraag 2 & 3 ook", Homework(cu, 17).Single().Split('|')[2]);
         }
     }
 }
