@@ -44,7 +44,7 @@ namespace HWShareWPF
             {
                 overhoring = false;
             }
-            Boolean result = cu.AddHomeworkThings(whatto.Text, datep.SelectedDate.ToString(), vakken.SelectedItem.ToString(), control, overhoring);
+            Boolean result = vakken.SelectedItem != null && cu.AddHomeworkThings(whatto.Text, datep.SelectedDate.ToString(), vakken.SelectedItem.ToString(), control, overhoring);
             if (result == true)
             {
                 MessageBox.Show("Gelukt. Je huiswerkitem is toegevoegd.");

@@ -21,8 +21,8 @@ namespace HWShareWPF
                 return;
             }
             CommonUsed cu = new CommonUsed();
-            String day = date.SelectedDate.Value.Date.ToString();
-            String[] stuff = cu.GetHomeWorkItems(day.Remove(day.Length - 8), cu.GetClassFromID(cu.ReadID()));
+            String day = date.SelectedDate.Value.Date.ToShortDateString();
+            String[] stuff = cu.GetHomeWorkItems(day, cu.GetClassFromID(cu.ReadID()));
             foreach (String item in stuff)
             {
                 if (item.Length > 0)
@@ -42,7 +42,7 @@ namespace HWShareWPF
         {
             CommonUsed cu = new CommonUsed();
             TextBlock item = (TextBlock) itemsH.SelectedItem;
-            Boolean result = cu.AddNoteThings(item.Name.Remove(0, 5), date.SelectedDate.ToString(), note.Text);
+            Boolean result = item != null && cu.AddNoteThings(item.Name.Remove(0, 5), date.SelectedDate.ToString(), note.Text);
             if (result == true)
             {
                 MessageBox.Show("Gelukt. Je opmerking is toegevoegd.");

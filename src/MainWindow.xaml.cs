@@ -99,9 +99,13 @@ namespace HWShareWPF
         {
             CommonUsed cu = new CommonUsed();
             DateTime? dt = kalender.SelectedDate;
-            String date = dt.Value.Date.ToString();
-            homeworktitle.Text = "Huiswerk voor " + cu.GetClassFromID(cu.ReadID()) + " op " + date.Remove(date.Length-8);
-            String[] stuff = cu.GetHomeWorkItems(date.Remove(date.Length - 8), cu.GetClassFromID(cu.ReadID()));
+            if (dt == null)
+            {
+                return;
+            }
+            String date = dt.Value.Date.ToShortDateString();
+            homeworktitle.Text = "Huiswerk voor " + cu.GetClassFromID(cu.ReadID()) + " op " + date;
+            String[] stuff = cu.GetHomeWorkItems(date, cu.GetClassFromID(cu.ReadID()));
             HuiswerkBox.Items.Clear();
             foreach(String item in stuff)
             {
@@ -132,11 +136,15 @@ namespace HWShareWPF
         {
             CommonUsed cu = new CommonUsed();
             DateTime? dt = kalender.SelectedDate;
-            String date = dt.Value.Date.ToString();
+            if (dt == null)
+            {
+                return;
+            }
+            String date = dt.Value.Date.ToShortDateString();
             TextBlock senders = (TextBlock) sender;
             String thename = senders.Name;
             thename = thename.Remove(0, 5);
-            String[] stuff = cu.GetHomeWorkItems(date.Remove(date.Length - 8), cu.GetClassFromID(cu.ReadID()));
+            String[] stuff = cu.GetHomeWorkItems(date, cu.GetClassFromID(cu.ReadID()));
             Notes.Items.Clear();
             Downloads.Items.Clear();
             foreach(String item in stuff)

@@ -168,7 +168,7 @@ namespace Stubs
             return int.TryParse(text, out number) && number >= 0 ? number : -1;
         }
 
-        // AddHomework sends the date with its time, MainWindow with a trailing space: the part before the first space is the day.
+        // AddHomework sends the date with its time, MainWindow the date alone: the part before the first space is the day.
         static String Day(String date)
         {
             return (date ?? "").Split(' ')[0];
