@@ -156,10 +156,10 @@ namespace HWShareWPF
             return result;
         }
 
-        public String[] GetHomeWorkItems(String date, String klasid)
+        public String[] GetHomeWorkItems(String date, String klasnaam)
         {
             WebClient client = new WebClient();
-            String result = client.DownloadString(server + "/otheractions.php?action=classid&klasnaam=" + klasid);
+            String result = client.DownloadString(server + "/otheractions.php?action=classid&klasnaam=" + klasnaam);
             String result2 = client.DownloadString(server + "/otheractions.php?action=homework&klasid=" + result + "&date=" + date + "&id=" + ReadID());
             return result2.Split(";".ToCharArray());
         }
